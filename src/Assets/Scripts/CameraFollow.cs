@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class CameraFollow : MonoBehaviour
+{
+	public Transform target;
+	public float dampTime = 0.15f;
+
+	private Vector3 velocity = Vector3.zero;
+
+	public float zOffset = -10f;
+
+	void Start ()
+	{
+
+	}
+
+
+	void LateUpdate () {
+		if (target)
+		{
+			Vector3 point = GetComponent<Camera>().WorldToViewportPoint(target.position);
+			Vector3 delta = target.position - GetComponent<Camera>().ViewportToWorldPoint(new Vector3(0.5f, 0.5f, point.z));
+			Vector3 destination = transform.position + delta;
+
+
+			transform.position = Vector3.SmoothDamp(transform.position, destination, ref velocity, dampTime);
+		}
+
+    }
+
+}
