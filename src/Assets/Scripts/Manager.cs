@@ -322,6 +322,7 @@ public class Manager : MonoBehaviour {
 		Player.GetComponent<PlayerControl>().forceDirection = Player.GetComponentInChildren<ItemInfo>().forceDir;
 		Player.GetComponent<PlayerControl>().cooldown = Player.GetComponentInChildren<ItemInfo>().cooldown;
 		Player.GetComponent<PlayerControl>().damage = Player.GetComponentInChildren<ItemInfo>().damage;
+		Player.GetComponent<PlayerControl>().launch = Player.GetComponentInChildren<ItemInfo>().launch;
 		
 
 
