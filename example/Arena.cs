@@ -138,7 +138,7 @@ Katana 2.2 1.3 0.9 3 550";
 		Describe(GameObject.Find("Canvas").transform, "", screen);
 		Camera view = Camera.main;
 		Behaviour[] effects = view == null ? new Behaviour[0] : new Behaviour[] { view.GetComponent<BlurOptimized>(), view.GetComponent<Fisheye>(), view.GetComponent<VignetteAndChromaticAberration>() };
-		screen.AppendLine($"time scale {Time.timeScale}, volume {AudioListener.volume}, quality {QualitySettings.GetQualityLevel()}, effects:"
+		screen.AppendLine($"time scale {Time.timeScale}, volume {AudioListener.volume}, quality {QualitySettings.GetQualityLevel()}, camera {view?.transform.position}, effects:"
 			+ string.Concat(effects.Where(e => e.enabled).Select(e => " " + e.GetType().Name)));
 		screen.AppendLine("world: " + string.Join("; ", Host.scene.Where(g => g.transform.parent == null && g.activeSelf).Select(g => g.name + " " + g.transform.position)));
 		GameObject palace = GameObject.Find("PalaceMain");
