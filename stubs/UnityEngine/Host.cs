@@ -61,8 +61,7 @@ namespace UnityEngine
 				return;
 			}
 			contacts.Add((a, b, normal));
-			Send(a, "OnCollisionEnter", new Collision(b, normal));
-			Send(b, "OnCollisionEnter", new Collision(a, normal * -1));
+			Collide("OnCollisionEnter", a, b, normal);
 		}
 
 		public static void Part(GameObject a, GameObject b)
@@ -70,8 +69,7 @@ namespace UnityEngine
 			foreach (var c in contacts.FindAll(c => (c.a == a && c.b == b) || (c.a == b && c.b == a)))
 			{
 				contacts.Remove(c);
-				Send(c.a, "OnCollisionExit", new Collision(c.b, c.normal));
-				Send(c.b, "OnCollisionExit", new Collision(c.a, c.normal * -1));
+				Collide("OnCollisionExit", c.a, c.b, c.normal);
 			}
 		}
 
@@ -107,8 +105,7 @@ namespace UnityEngine
 			}
 			foreach (var c in contacts.ToArray())
 			{
-				Send(c.a, "OnCollisionStay", new Collision(c.b, c.normal));
-				Send(c.b, "OnCollisionStay", new Collision(c.a, c.normal * -1));
+				Collide("OnCollisionStay", c.a, c.b, c.normal);
 			}
 			Call(all, "LateUpdate");
 			labels.Clear();
@@ -160,6 +157,13 @@ namespace UnityEngine
 			{
 				Send(b, message, null);
 			}
+		}
+
+		// a hears of b with the normal as a sees it, b of a with it reversed
+		static void Collide(string message, GameObject a, GameObject b, Vector3 normal)
+		{
+			Send(a, message, new Collision(b, normal));
+			Send(b, message, new Collision(a, normal * -1));
 		}
 
 		static void Send(GameObject g, string message, object argument)
