@@ -363,8 +363,13 @@ public class ArenaTests
 		Score.roundScore = 800;
 		Do("wait 5.1");
 		Assert.Equal(5 + 8, Spawner.enemySpawnLimit);
-		Assert.Contains(GameObject.FindGameObjectsWithTag("Enemy"), e => e.name == "Enemy2(Clone)");
 		Assert.Single(GameObject.FindGameObjectsWithTag("Powerup"));
+		Spawner.ebaseLimit = 100;
+		Spawner.enemySpawnTime = 0;
+		Do("wait 6");
+		GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
+		Assert.Contains(enemies, e => e.name == "Enemy2(Clone)");
+		Assert.Contains(enemies, e => e.name == "Enemy3(Clone)");
 	}
 
 	[Fact]

@@ -58,10 +58,10 @@ if(enemies != null) //issue if .prefab isn't put into the inspector fields
 		{	if(diff <= 0) 
 			{ Instantiate(enemies[0], point, Quaternion.identity); } //first round easy
 
-			else if(Random.Range(0,Mathf.RoundToInt(8/(diff))) == 0) //0,8 chance to spawn a hard enemy after big combo
+			else if(Random.Range(0,Mathf.Max(2,Mathf.RoundToInt(8/(diff)))) == 0) //0,8 chance to spawn a hard enemy after big combo
 			{ Instantiate(enemies[1], point, Quaternion.identity); }
 
-			else if(Random.Range(0,Mathf.RoundToInt(15/(diff))) == 0) //0,15 chance to spawn a boss after big combo
+			else if(Random.Range(0,Mathf.Max(2,Mathf.RoundToInt(15/(diff)))) == 0) //0,15 chance to spawn a boss after big combo
 			{ Instantiate(enemies[2], point, Quaternion.identity); }
 			else
 
