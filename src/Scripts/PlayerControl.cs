@@ -153,7 +153,7 @@ Color d = anim.transform.Find("Cube").GetComponent<Renderer>().material.color;
 			{ 
 				rigid.velocity = new Vector3(0, Mathf.Clamp(rigid.velocity.y, forceDirection.y * -3, forceDirection.y * 3), rigid.velocity.z); 
 			}
-; //if user is being launched, stops the launch and swings as requested
+			//if user is being launched, stops the launch and swings as requested
 
 			rigid.AddForce(transform.TransformDirection(direction) * 200);
 		
