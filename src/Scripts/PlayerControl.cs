@@ -296,7 +296,7 @@ IEnumerator ActivatePowerup(string type)
 	var cacheForce = forceDirection;
 	
 	
-	type = type.Substring(0, type.Length - 7); //delete 'powerup' from the name
+	type = type.Substring(0, type.Length - 7); //delete '(Clone)' from the name
 
 	if(type == "Speed")
 	{
